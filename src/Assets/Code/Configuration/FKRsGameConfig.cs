@@ -1,5 +1,4 @@
 using Assets.Code.Controls;
-using Assets.Code.Level.enums;
 using com.beltelor.LORVARELGame.Init;
 using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Functional;

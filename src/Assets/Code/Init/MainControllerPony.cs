@@ -54,7 +54,7 @@ namespace Assets.Code.Init {
 					offerwall, noAds, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, 
 					gameConfigCommon, greedyGameManager
 				),
-				(selectedWorld, adsPart) => ScreensInitPartPony.create(
+				(selectedWorld, adsPart) => ScreensInitPartPony.a(
 					gameData, unlockedAll, modelsInitPart.wModels, screens, rateUs, additionalButtonsPanel,
 					selectedWorld, isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens, analytics,
 					iab, batchOpt, lorvarelConfig, gameConfigCommon, gameConfig, dialogFactory,

@@ -1,3 +1,4 @@
+using Assets.Code.Screens;
 using System.Collections.Immutable;
 using Assets.Code.GameType;
 using Assets.Code.Models;

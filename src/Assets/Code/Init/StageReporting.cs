@@ -1,3 +1,4 @@
+using System;
 namespace Assets.Code.Init {
   /// <summary>
   /// A pair of callbacks to run when a stage starts and when it finishes.

@@ -61,7 +61,7 @@ namespace Assets.Code.Screens {
     private readonly IRxRef<ScreenChangeData> _active;
     public readonly IRxVal<IScreen> active;
     public IRxVal<ScreenChangeData> activeWithChangeData => _active;
-    public readonly IObservable<ScreenEvent> eventStream;
+    public readonly com.beltelor.LORVARELLib.Reactive.IObservable<ScreenEvent> eventStream;
     private readonly LORVARELAnalytics analytics;
 
     public ScreenController(

@@ -1,0 +1,3 @@
+namespace Assets.Code.Configuration {
+  public enum GameFlavor { ADVANCED, PONY, FKR, PLATFORMER }
+}
