@@ -125,6 +125,7 @@ namespace Assets.Code.Init {
         var c = fkr.currencyModule;
         var coins = new GameCoinsModel();
         var freeBoxes = new GameFreeBoxesModel();
+        var daily = new DailyRewardsModel(freeBoxes);
         Future<IRxVal<bool>>.async(out var inBuyScreen);
         yield return MainController<AdsInitPart, ScreensInitPartFKR, PurchasesInitPartFKRs>.init(
           stages, fkr, screens, background, menuTerrain, backgroundAudio, models,
@@ -132,8 +133,8 @@ namespace Assets.Code.Init {
           (selectedWorld, adsPart) => new ScreensInitPartFKR(
             fkr, models.wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode, adsPart,
             menuTerrain, buyWholeGameScreens, c.coinCollectSound, analytics, iab, batchOpt, cfg, common, gameConfig,
-            dialogFactory, coins, c.gameCoinsView, c.lotteryScreen, c.buyCoinsScreen, c.buyBoxScreen, inBuyScreen, logo,
-            c.dailyRewards, new DailyRewardsModel(freeBoxes), c.buyBoxButton, freeBoxes
+            dialogFactory, coins, c.gameCoinsView.init(coins), c.lotteryScreen, c.buyCoinsScreen.init(c.coinCollectSound), c.buyBoxScreen, inBuyScreen, logo,
+            c.dailyRewards.init(daily), daily, c.buyBoxButton, freeBoxes
           ),
           screensPart => new PurchasesInitPartFKRs(
             models.cModels, models.wModels, models.somethingEverPurchased, adsSubsystem.future, screens, fkr.gameIAPs,

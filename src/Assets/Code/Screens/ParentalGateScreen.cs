@@ -43,8 +43,10 @@ namespace Assets.Code.Screens {
     }
 
     void answered(bool right) {
-      finish(right);
+      var answer = pending;
+      pending = F.none<Promise<bool>>();
       sc.back();
+      foreach (var p in answer) p.tryComplete(right);
       if (!right) dialogFactory.createShortInfo("Wrong answer.", "Close", ModalDialog.ButtonColor.ORANGE);
     }
 

@@ -1,0 +1,76 @@
+// The example host: starts an edition and plays it from the commands read on stdin, one a line.
+using System;
+using System.Globalization;
+using System.Threading;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
+using UnityEngine;
+
+namespace Example {
+  public static class Program {
+    const string usage = "usage: dotnet run --project example -- advanced|pony|fkr [--config-url URL] (default http://127.0.0.1:8000/configs.json)";
+
+    public static int Main(string[] args) {
+      string edition = null, url = "http://127.0.0.1:8000/configs.json";
+      for (var i = 0; i < args.Length; i++) {
+        if (args[i] == "--config-url" && i + 1 < args.Length) url = args[++i];
+        else if (edition == null) edition = args[i];
+        else edition = "";
+      }
+      if (edition != "advanced" && edition != "pony" && edition != "fkr") { Console.WriteLine(usage); return 1; }
+
+      var main = Scene.build(edition, url);
+      // Until the start screen shows (at most a minute of game time); frames are paced a little so
+      // that config answers over HTTP can arrive within the game's wait.
+      for (var n = 0; n < 1800 && !main.screens.start.gameObject.activeSelf; n++) {
+        Host.step();
+        Thread.Sleep(5);
+      }
+      string line;
+      while ((line = Console.ReadLine()) != null) {
+        try { run(line.Trim()); }
+        catch (Exception e) { Console.WriteLine($"Error: {e}"); }
+        // A few frames, so that the game settles before the next command.
+        Host.run(.2f);
+      }
+      return 0;
+    }
+
+    static void run(string line) {
+      Console.WriteLine($"> {line}");
+      var space = line.IndexOf(' ');
+      var cmd = space < 0 ? line : line.Substring(0, space);
+      var arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+      switch (cmd) {
+        case "click": case "press": case "release":
+          var go = GameObject.Find(arg);
+          if (!go) Console.WriteLine($"No active object at '{arg}'");
+          else if (cmd == "click") Host.click(go);
+          else if (cmd == "press") Host.pointerDown(go);
+          else Host.pointerUp(go);
+          break;
+        case "key":
+          if (Enum.TryParse<KeyCode>(arg, true, out var key)) Host.keyDown(key);
+          else Console.WriteLine($"Unknown key '{arg}'");
+          break;
+        case "tilt": case "wait":
+          if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var x)) Console.WriteLine($"Not a number: '{arg}'");
+          else if (cmd == "tilt") Host.tilt(x);
+          else Host.run(x);
+          break;
+        case "console":
+          if (arg == "") {
+            DConsole.instance.show();
+            foreach (var name in DConsole.instance.commandNames) Console.WriteLine(name);
+          }
+          else Console.WriteLine(DConsole.instance.run(arg));
+          break;
+        case "":
+          Console.WriteLine("Empty line ignored");
+          break;
+        default:
+          Console.WriteLine($"Unknown command '{cmd}': click|press|release PATH, key KEYCODE, tilt X, wait SECONDS, console [GROUP/COMMAND]");
+          break;
+      }
+    }
+  }
+}

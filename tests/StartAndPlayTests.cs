@@ -1,0 +1,56 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+  public class StartAndPlayTests {
+    const string play = "Canvas/Start/Play", car1 = "Canvas/Car Select/Cars(Clone)/Car 1",
+      level1 = "Canvas/Level Select/Levels(Clone)/Level 1", gas = "Canvas/Play/Controls(Clone)/Gas",
+      back = "Canvas/Buttons/Back(Clone)", settings = "Canvas/Buttons/Settings(Clone)";
+
+    [Theory]
+    [InlineData("advanced", "Car Select")]
+    [InlineData("pony", "Pony Customize")]
+    [InlineData("fkr", "Daily Rewards")]
+    public void eachEditionStartsOnItsStartScreenAndItsStartButtonLeadsOn(string edition, string next) {
+      using var run = new GameRun(edition);
+      Assert.Contains("AE_ScreenView[screen: Loading]", run.log);
+      Assert.Equal("Start", run.screen);
+      Assert.Equal(next, run.click(play).screen);
+    }
+
+    [Fact]
+    public void menusWalkForwardAndBackThroughTheHistory() {
+      using var run = new GameRun("pony");
+      Assert.True(run.find(settings).activeSelf);
+      run.click(play).click("Canvas/Customize(Clone)/Play");
+      Assert.Equal("World Select", run.screen);
+      Assert.False(run.find("Canvas/Buttons").transform.Find("Settings(Clone)").gameObject.activeSelf);
+      Assert.Equal("Level Select", run.click("Canvas/World Select/Worlds/Hills").screen);
+      Assert.Equal("World Select", run.click(back).screen);
+      Assert.Equal("Pony Customize", run.key(KeyCode.Escape).screen);
+    }
+
+    [Fact]
+    public void drivingToTheFinishShowsTheLevelFinishedScreenWithTheCoins() {
+      using var run = new GameRun("advanced");
+      run.click(play).click(car1).click(level1).click("Canvas/Level Select/Levels(Clone)/Level Info/Play");
+      Assert.Equal("Play Hills 1", run.screen);
+      run.press(gas).wait(4);
+      Assert.Equal("Level Finished", run.screen);
+      Assert.Equal("1", run.find("Canvas/Level Finished/Result(Clone)/Coins").GetComponent<UnityEngine.UI.Text>().text);
+      Assert.Equal("Level Select", run.click("Canvas/Level Finished/Result(Clone)/Home").screen);
+    }
+
+    [Fact]
+    public void aLevelEnteredTwiceWhileLoadingIsRefusedOnce() {
+      using var run = new GameRun("pony");
+      run.click(play).click("Canvas/Customize(Clone)/Play").click("Canvas/World Select/Worlds/Hills");
+      var level = run.find(level1);
+      Host.click(level);
+      Host.click(level);
+      Host.run(.5f);
+      Assert.Contains("Load level called in wrong state: LOADING", run.log);
+      Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.log, "AE_LevelStarted"));
+    }
+  }
+}
