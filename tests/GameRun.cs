@@ -71,7 +71,7 @@ namespace Game.Tests {
     }
 
     /// <summary>The example's config with one text replaced.</summary>
-    public static string exampleConfig(string from = "", string to = "") =>
+    public static string exampleConfig(string from = "{", string to = "{") =>
       File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "configs.json")).Replace(from, to);
 
     public void Dispose() => listener.Close();
