@@ -39,6 +39,15 @@ namespace Game.Tests {
       }
     }
 
+    /// <summary>Runs frames, in real time too, until the log says text (a fetch in the background).</summary>
+    public GameRun waitFor(string text) {
+      for (var n = 0; n < 500 && !log.Contains(text); n++) {
+        Host.step();
+        Thread.Sleep(10);
+      }
+      return this;
+    }
+
     public GameObject find(string path) => GameObject.Find(path) ?? throw new Exception($"No active object at {path}");
     public GameRun click(string path) { Host.click(find(path)); Host.run(.2f); return this; }
     public GameRun press(string path) { Host.pointerDown(find(path)); return this; }
