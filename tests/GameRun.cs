@@ -19,14 +19,19 @@ namespace Game.Tests {
     /// <summary>fresh: the saved data of earlier runs is deleted first.</summary>
     public GameRun(string edition, string configUrl = noServer, bool fresh = true) {
       Host.reset();
-      if (fresh && Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-      Application.persistentDataPath = dataDir;
+      if (fresh) clearData();
       Console.SetOut(output);
       main = Example.Scene.build(edition, configUrl);
       for (var n = 0; n < 1800 && !main.screens.start.gameObject.activeSelf; n++) {
         Host.step();
         Thread.Sleep(1);
       }
+    }
+
+    /// <summary>Deletes the saved data; prefs set after it are what the next run reads.</summary>
+    public static void clearData() {
+      Application.persistentDataPath = dataDir;
+      if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
     }
 
     public string log => output.ToString();

@@ -1,0 +1,74 @@
+using Assets.Code.Currency;
+using Assets.Code.Models;
+using Billing;
+using com.beltelor.LORVARELLib.Data;
+using Xunit;
+
+namespace Game.Tests {
+  /// <summary>The FKR edition: boxes, coins, worlds bought with coins, daily rewards.</summary>
+  public class CoinsTests {
+    const string dialog = "Canvas/Dialogs/Dialog(Clone)";
+
+    static GameRun start(int coins, int freeBoxes = 0) {
+      GameRun.clearData();
+      PrefVal.player.integer("coins", 0).value = coins;
+      PrefVal.player.integer("freeBoxes", 0).value = freeBoxes;
+      return new GameRun("fkr", fresh: false);
+    }
+
+    static int coins => PrefVal.player.integer("coins", 0).value;
+
+    [Theory]
+    [InlineData(1000, 0, "Lottery")]
+    [InlineData(999, 0, "Buy Coins")]
+    [InlineData(0, 1, "Lottery")]
+    public void aBoxOpensWithItsExactPriceOrAFreeBoxElseMoreCoinsAreOffered(int owned, int free, string screen) {
+      using var run = start(owned, free).click("Canvas/Buttons/Box Button");
+      Assert.Equal("Buy Box", run.screen);
+      run.click("Canvas/Buy Box/Buy");
+      if (screen == "Buy Coins") run.click($"{dialog}/Button 1");
+      Assert.Equal(screen, run.screen);
+      Assert.Equal(0, PrefVal.player.integer("freeBoxes", 0).value);
+      if (free == 0 && screen == "Lottery") Assert.True(coins <= 1000);
+    }
+
+    [Fact]
+    public void aWorldIsBoughtWithCoinsOnlyAfterYes() {
+      using var run = start(3000).click("Canvas/Start/Play").click("Canvas/Daily Rewards/Collect")
+        .click("Canvas/World Select/Worlds/Desert").click("Canvas/World Unlock/Buy With Coins");
+      run.click($"{dialog}/Button 2");
+      Assert.Equal(3000, coins);
+      Assert.Equal("World Unlock", run.screen);
+      run.click("Canvas/World Unlock/Buy With Coins").click($"{dialog}/Button 1");
+      Assert.Equal(0, coins);
+      Assert.Equal("Car Select", run.screen);
+    }
+
+    [Fact]
+    public void boughtCoinsAreCreditedOnlyWhenThePurchaseIsPaid() {
+      using var run = start(0).click("Canvas/Coin Counter/Buy Coins").click("Canvas/Buy Coins/Dialog/Pack 1");
+      PurchaseAndSettingsTests.answerGate(run, true).wait(1);
+      Assert.Equal(0, coins);
+      run.click($"{dialog}/Button 1");
+      BillingStore.testPayNext("coins_1000");
+      PurchaseAndSettingsTests.answerGate(run.click("Canvas/Buy Coins/Dialog/Pack 1"), true).wait(5);
+      Assert.Equal(1000, coins);
+    }
+
+    [Fact]
+    public void theDailyRewardIsOfferedOnceADay() {
+      using var run = start(0).click("Canvas/Start/Play");
+      Assert.Equal("Daily Rewards", run.screen);
+      Assert.Equal("World Select", run.click("Canvas/Daily Rewards/Collect").screen);
+      Assert.Equal(1, PrefVal.player.integer("freeBoxes", 0).value);
+      Assert.Equal("World Select", run.click("Canvas/Buttons/Back(Clone)").click("Canvas/Start/Play").screen);
+    }
+
+    [Fact]
+    public void onlyTheFirstThreePlacesHaveATrophy() {
+      var trophies = new WinningBoxRc.Trophies();
+      Assert.True(trophies.trophyByPlace(new FinishPlace(3)).isSome);
+      Assert.True(trophies.trophyByPlace(new FinishPlace(4)).isEmpty);
+    }
+  }
+}
