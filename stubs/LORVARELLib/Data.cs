@@ -81,6 +81,9 @@ namespace com.beltelor.LORVARELLib.Data {
     public PrefVal<int> integer(string key, int defaultValue, bool uploadable = false) =>
       create(key, defaultValue, i => i.ToString(CultureInfo.InvariantCulture), s => int.Parse(s, CultureInfo.InvariantCulture));
 
+    public PrefVal<string> str(string key, string defaultValue, bool uploadable = false) =>
+      create(key, defaultValue, s => s, s => s);
+
     public PrefVal<DateTime> dateTime(string key, DateTime defaultValue, bool uploadable = false) =>
       create(key, defaultValue, d => d.Ticks.ToString(CultureInfo.InvariantCulture), s => new DateTime(long.Parse(s, CultureInfo.InvariantCulture)));
 

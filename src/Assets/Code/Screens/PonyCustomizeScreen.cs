@@ -34,7 +34,6 @@ namespace Assets.Code.Screens {
       public readonly Item item;
       public readonly ColorData colorData;
       public ItemWithColor(Item item, ColorData colorData) { this.item = item; this.colorData = colorData; }
-      public PrefVal<bool> equipped => PrefVal.player.boolean("pony_equipped_" + new PonyItemData(this).serialize(), false);
     }
 
     public Item[] items = new Item[0];
@@ -46,9 +45,12 @@ namespace Assets.Code.Screens {
     public readonly Subject<ItemWithColor> onLockedItemClick = new Subject<ItemWithColor>();
     readonly List<PonyItemButton> buttons = new List<PonyItemButton>();
     IRxVal<bool> unlockedAll;
+    /// <summary>The equipped item, as PonyItemData.serialize() gives it; empty when none is.</summary>
+    PrefVal<string> equipped;
 
     public void init(IRxVal<bool> unlockedAll, IRxVal<Option<LORVARELAds>> ads, ITLPIAB iab) {
       this.unlockedAll = unlockedAll;
+      equipped = PrefVal.player.str("pony_equipped", "");
       foreach (var item in items) foreach (var color in colors) {
         var button = Instantiate(itemButtonPrefab, itemsParent, false);
         button.gameObject.name = $"{item.name} {color.index}";
@@ -67,15 +69,16 @@ namespace Assets.Code.Screens {
         onLockedItemClick.push(button.item);
         return;
       }
-      foreach (var b in buttons) b.item.equipped.value = b == button;
+      equipped.value = new PonyItemData(button.item).serialize();
       button.sparkle();
       tick();
     }
 
     public override void tick() {
+      var current = equipped.value == "" ? F.none<PonyItemData>() : F.some(new PonyItemData(equipped.value));
       foreach (var b in buttons) {
         b.setLockType(lockOf(b.item));
-        b.setEquipped(b.item.equipped.value);
+        b.setEquipped(current.exists(new PonyItemData(b.item)));
       }
     }
   }
