@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Reflection;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using System.Text;
 using System.Threading;
 using Assets.Code.Init;
@@ -19,6 +21,8 @@ namespace Game.Tests {
     /// <summary>fresh: the saved data of earlier runs is deleted first.</summary>
     public GameRun(string edition, string configUrl = noServer, bool fresh = true) {
       Host.reset();
+      // The console lives as long as the process; its handlers from earlier runs go.
+      typeof(DConsole).GetField("onShow", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DConsole.instance, null);
       if (fresh) clearData();
       Console.SetOut(output);
       main = Example.Scene.build(edition, configUrl);

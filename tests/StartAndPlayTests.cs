@@ -42,6 +42,17 @@ namespace Game.Tests {
     }
 
     [Fact]
+    public void onlyTheFirstScreenEventOfAFrameIsHandled() {
+      using var run = new GameRun("advanced");
+      run.click(play).click(car1).click(level1).click("Canvas/Level Select/Levels(Clone)/Level Info/Play").press(gas).wait(4);
+      GameObject home = run.find("Canvas/Level Finished/Result(Clone)/Home"), restart = run.find("Canvas/Level Finished/Result(Clone)/Restart");
+      Host.click(home);
+      Host.click(restart);
+      Assert.Equal("Level Select", run.wait(1).screen);
+      Assert.DoesNotContain("ScreenEventRestartClicked", run.log);
+    }
+
+    [Fact]
     public void aLevelEnteredTwiceWhileLoadingIsRefusedOnce() {
       using var run = new GameRun("pony");
       run.click(play).click("Canvas/Customize(Clone)/Play").click("Canvas/World Select/Worlds/Hills");
