@@ -45,6 +45,27 @@ namespace Game.Tests {
     }
 
     [Fact]
+    public void aWatchedVideoUnlocksAWorldForAWhile() {
+      using var server = new ConfigServer(ConfigServer.exampleConfig("\"initLORVARELAdsAtNthLevelLoad\": 2", "\"initLORVARELAdsAtNthLevelLoad\": 1"));
+      using var run = new GameRun("fkr", server.url).waitFor("Config tlpgame fetch").click("Canvas/Start/Play")
+        .click("Canvas/Daily Rewards/Collect").click("Canvas/World Select/Worlds/Hills")
+        .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
+        .press("Canvas/Play/Controls(Clone)/Gas").wait(4).click("Canvas/Level Finished/Result(Clone)/Home")
+        .click("Canvas/Buttons/Back(Clone)").click("Canvas/Buttons/Back(Clone)").click("Canvas/World Select/Worlds/Desert");
+      Assert.Equal("Car Select", run.click("Canvas/World Unlock/Watch Video").screen);
+      Assert.Contains("AE_RVWatchedForWorld[world: Desert]", run.log);
+      Assert.Equal("World Select", run.click("Canvas/Buttons/Back(Clone)").screen);
+      Assert.Equal("Car Select", run.click("Canvas/World Select/Worlds/Desert").screen);
+    }
+
+    [Fact]
+    public void aLockedCarLeadsToTheChestScreen() {
+      using var run = start(0).click("Canvas/Start/Play").click("Canvas/Daily Rewards/Collect")
+        .click("Canvas/World Select/Worlds/Hills").click("Canvas/Car Select/Cars(Clone)/Car 2");
+      Assert.Equal("Buy Box", run.click("Canvas/Car Unlock/Buy With Coins").screen);
+    }
+
+    [Fact]
     public void boughtCoinsAreCreditedOnlyWhenThePurchaseIsPaid() {
       using var run = start(0).click("Canvas/Coin Counter/Buy Coins").click("Canvas/Buy Coins/Dialog/Pack 1");
       PurchaseAndSettingsTests.answerGate(run, true).wait(1);
