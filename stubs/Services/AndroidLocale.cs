@@ -20,9 +20,8 @@ namespace AndroidOs {
   }
 
   public class JavaLocale {
-    readonly string language, country;
-    public JavaLocale(string language, string country) { this.language = language; this.country = country; }
+    readonly string country;
+    public JavaLocale(string language, string country) { this.country = country; }
     public string getCountry() => country;
-    public string getLanguage() => language;
   }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine {
     public Vector3 localScale = Vector3.one;
 
     public Transform parent { get => _parent; set => SetParent(value, true); }
-    public int childCount => engineChildren.Count;
-    public Transform GetChild(int i) => engineChildren[i];
     public Transform root => _parent == null ? this : _parent.root;
 
     public void SetParent(Transform p, bool worldPositionStays = true) {
