@@ -182,9 +182,4 @@ namespace Assets.Code.Init {
       });
     }
   }
-
-  public class AE_Purchase : AnalyticsEvent {
-    public AE_Purchase(string item, string screen, bool success, string error)
-      : base(("item", item), ("screen", screen), ("success", success), ("error", error)) { }
-  }
 }

@@ -90,4 +90,9 @@ namespace com.beltelor.LORVARELGame.Analytics {
   public class AE_Loader_GeocodeCacheUpdate : AnalyticsEvent {
     public AE_Loader_GeocodeCacheUpdate(GeocodeResult result) : base(("result", result)) { }
   }
+
+  public class AE_Purchase : AnalyticsEvent {
+    public AE_Purchase(string item, string screen, bool success, string error)
+      : base(("item", item), ("screen", screen), ("success", success), ("error", error)) { }
+  }
 }
