@@ -26,9 +26,10 @@ namespace Game.Tests {
       if (fresh) clearData();
       Console.SetOut(output);
       main = Example.Scene.build(edition, configUrl);
+      // With a config server the frames are paced, so that its answers arrive within the game's wait.
       for (var n = 0; n < 1800 && !main.screens.start.gameObject.activeSelf; n++) {
         Host.step();
-        Thread.Sleep(1);
+        Thread.Sleep(configUrl == noServer ? 1 : 5);
       }
     }
 
