@@ -10,11 +10,11 @@ namespace Game.Tests {
 
     static int fuel => PrefVal.player.integer("advanced_fuel", 5).value;
 
-    static GameRun start(int fuel, DateTime emptySince) {
+    static GameRun start(int fuel, DateTime emptySince, string configUrl = GameRun.noServer) {
       GameRun.clearData();
       PrefVal.player.integer("advanced_fuel", 5).value = fuel;
       PrefVal.player.dateTime("advanced_fuelEmptySince", DateTime.MinValue).value = emptySince;
-      return new GameRun("advanced", fresh: false).click("Canvas/Start/Play").click("Canvas/Car Select/Cars(Clone)/Car 1")
+      return new GameRun("advanced", configUrl, fresh: false).waitFor("Config tlpgame fetch").click("Canvas/Start/Play").click("Canvas/Car Select/Cars(Clone)/Car 1")
         .click($"{levels}/Level 1");
     }
 
@@ -46,6 +46,16 @@ namespace Game.Tests {
       unpaid.click("Canvas/Dialogs/Dialog(Clone)/Button 1").click($"{refill}/Watch Video");
       Assert.Contains("No videos available.", text(unpaid, "Canvas/Dialogs/Dialog(Clone)/Text"));
       unpaid.click("Canvas/Dialogs/Dialog(Clone)/Button 1");
+    }
+  
+    [Fact]
+    public void aWatchedVideoAddsFuelAndHidesTheRefillPanel() {
+      using var server = new ConfigServer(ConfigServer.exampleConfig("\"initLORVARELAdsAtNthLevelLoad\": 2", "\"initLORVARELAdsAtNthLevelLoad\": 1"));
+      using var run = start(1, DateTime.Now, server.url).click($"{info}/Play")
+        .click("Canvas/Play/Controls(Clone)/Pause").click("Canvas/Play/Controls(Clone)/Pause Panel/Home")
+        .click($"{levels}/Level 1").click($"{info}/Play").click($"{refill}/Watch Video");
+      Assert.Equal(1, fuel);
+      Assert.False(run.main.screens.levelSelect.currentScreen.transform.Find("Refill").gameObject.activeSelf);
     }
   }
 }
