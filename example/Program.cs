@@ -1,24 +1,28 @@
 // The example host: starts an edition and plays it from the commands read on stdin, one a line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example {
   public static class Program {
-    const string usage = "usage: dotnet run --project example -- advanced|pony|fkr [--config-url URL] (default http://127.0.0.1:8000/configs.json)";
+    const string usage = "usage: dotnet run --project example -- advanced|pony|fkr [--config-url URL]... (default http://127.0.0.1:8000/configs.json)";
 
     public static int Main(string[] args) {
-      string edition = null, url = "http://127.0.0.1:8000/configs.json";
+      string edition = null;
+      var urls = new List<string>();
       for (var i = 0; i < args.Length; i++) {
-        if (args[i] == "--config-url" && i + 1 < args.Length) url = args[++i];
+        if (args[i] == "--config-url" && i + 1 < args.Length) urls.Add(args[++i]);
         else if (edition == null) edition = args[i];
         else edition = "";
       }
       if (edition != "advanced" && edition != "pony" && edition != "fkr") { Console.WriteLine(usage); return 1; }
 
-      var main = Scene.build(edition, url);
+      if (urls.Count == 0) urls.Add("http://127.0.0.1:8000/configs.json");
+      var main = Scene.build(edition, urls.ToArray());
       // Until the start screen shows (at most a minute of game time); frames are paced a little so
       // that config answers over HTTP can arrive within the game's wait.
       for (var n = 0; n < 1800 && !main.screens.start.gameObject.activeSelf; n++) {
@@ -57,20 +61,36 @@ namespace Example {
           else if (cmd == "tilt") Host.tilt(x);
           else Host.run(x);
           break;
-        case "console":
-          if (arg == "") {
-            DConsole.instance.show();
-            foreach (var name in DConsole.instance.commandNames) Console.WriteLine(name);
+        case "show":
+          var root = GameObject.Find(arg);
+          if (!root) Console.WriteLine($"No active object at '{arg}'");
+          else foreach (var t in root.GetComponentsInChildren<Transform>()) {
+            var text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text;
+            Console.WriteLine(path(t, root.transform) + (text == null ? "" : $": {text}"));
           }
+          break;
+        case "type":
+          var last = arg.LastIndexOf(' ');
+          var field = last < 0 ? null : GameObject.Find(arg.Substring(0, last))?.GetComponent<InputField>();
+          if (field == null) Console.WriteLine($"No active input field in '{arg}'");
+          else field.text = arg.Substring(last + 1);
+          break;
+        case "console":
+          // Shown first, so that the commands registered since the last time are there.
+          DConsole.instance.show();
+          if (arg == "") foreach (var name in DConsole.instance.commandNames) Console.WriteLine(name);
           else Console.WriteLine(DConsole.instance.run(arg));
           break;
         case "":
           Console.WriteLine("Empty line ignored");
           break;
         default:
-          Console.WriteLine($"Unknown command '{cmd}': click|press|release PATH, key KEYCODE, tilt X, wait SECONDS, console [GROUP/COMMAND]");
+          Console.WriteLine($"Unknown command '{cmd}': click|press|release|show PATH, type PATH TEXT, key KEYCODE, tilt X, wait SECONDS, console [GROUP/COMMAND]");
           break;
       }
     }
+
+    /// <summary>The path of t under root, starting with root's name.</summary>
+    static string path(Transform t, Transform root) => t == root ? root.name : $"{path(t.parent, root)}/{t.name}";
   }
 }

@@ -1,6 +1,7 @@
 // The example host's scenes: the objects of the main scene (blank placeholders where art would be),
 // the level scenes and the empty scene, registered with the engine stand-in's SceneManager.
 using System.Reflection;
+using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Advanced;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
@@ -34,13 +35,14 @@ namespace Example {
     public const int levelsPerWorld = 2;
 
     /// <summary>Registers the scenes ("Main" is index 0, "Empty" 1, then the levels) and makes the main
-    /// scene's objects for the edition ("advanced", "pony" or "fkr"); configUrl null: production URLs.</summary>
-    public static Main build(string edition, string configUrl = null) {
-      SceneManager.register("Main", () => makeMain(edition, configUrl));
+    /// scene's objects for the edition ("advanced", "pony" or "fkr"); the config URLs in the order tried,
+    /// none: production URLs.</summary>
+    public static Main build(string edition, params string[] configUrls) {
+      SceneManager.register("Main", () => makeMain(edition, configUrls));
       SceneManager.register("Empty", () => { });
       foreach (var w in worldNames)
         for (var i = 1; i <= levelsPerWorld; i++) { var name = $"{w} {i}"; SceneManager.register(name, () => makeLevel(name)); }
-      return makeMain(edition, configUrl);
+      return makeMain(edition, configUrls);
     }
 
     /// <summary>A level: the car starts at "Start Position", passes a coin and a star, and ends at "Finish".</summary>
@@ -51,6 +53,12 @@ namespace Example {
       trigger("Coin", level, 10).tag = "coin";
       trigger("Star", level, 20).AddComponent<AchievementStar>();
       trigger("Finish", level, 30);
+      // The coins edition races here: one racer waits past the finish, so the car comes 2nd.
+      if (name.StartsWith("Hills")) {
+        var racer = go("Racer", level);
+        racer.tag = "RCRacer";
+        racer.transform.localPosition = new Vector3(40, 0, 0);
+      }
       if (!name.EndsWith(" 2")) return;
       // Second levels: a flat hill that lays rows of coins along the way, ahead of the camera.
       var hill = add<HillCoins>("Hill", level);
@@ -62,13 +70,14 @@ namespace Example {
       trigger("Coin", hill.coinPrefab.transform, 0).tag = "coin";
     }
 
-    static Main makeMain(string edition, string configUrl) {
+    static Main makeMain(string edition, string[] configUrls) {
       bool adv = edition == "advanced", pony = edition == "pony", fkr = edition == "fkr";
       var main = add<Main>("Main", null);
       var root = main.gameObject;
       var data = main.gameData = adv ? root.AddComponent<DataForGameTypeAdvanced>()
         : pony ? root.AddComponent<DataForGameTypePony>() : root.AddComponent<DataForGameTypeFKR>();
-      main.configUrls = configUrl == null ? new string[0] : new[] { configUrl };
+      main.configUrls = configUrls;
+      main.greedyGameManager = root.AddComponent<GreedyGameLORVARELManager>();
       main.rateUs = root.AddComponent<RateUs>();
       main.background = add<SpriteRenderer>("Background", main);
       main.menuTerrain = add<Ferr2DT_PathTerrain>("Menu Terrain", main);
@@ -105,12 +114,14 @@ namespace Example {
       var wu = sb.worldUnlock = screen<WorldUnlockScreen>("World Unlock", c);
       unlockScreen(wu);
       wu.watchVideo = button("Watch Video", wu);
-      wu.buyWithCoins = button("Buy With Coins", wu);
-      wu.coinPrice = add<Text>("Coin Price", wu);
       var cu = sb.carUnlock = screen<CarUnlockScreen>("Car Unlock", c);
       unlockScreen(cu);
-      cu.buyWithCoins = button("Buy With Coins", cu);
-      cu.coinPrice = add<Text>("Coin Price", cu);
+      if (fkr) {
+        wu.buyWithCoins = button("Buy With Coins", wu);
+        wu.coinPrice = add<Text>("Coin Price", wu);
+        cu.buyWithCoins = button("Buy With Coins", cu);
+        cu.coinPrice = add<Text>("Coin Price", cu);
+      }
       cu.ChestImage = add<Image>("Chest", cu);
 
       sb.noAds = screen<NoAdsScreen>("No Ads", c);
@@ -137,10 +148,10 @@ namespace Example {
       settings.close = button("Close", settings);
       settings.redeemCode = button("Redeem", settings);
       settings.redeemField = add<InputField>("Code", settings);
-      add<SoundToggle>("Sound", settings);
-      add<MusicToggle>("Music", settings);
-      add<AccelerometerToggle>("Tilt", settings).enablesAccelerometer = true;
-      add<AccelerometerToggle>("Touch", settings);
+      toggle<SoundToggle>("Sound", settings);
+      toggle<MusicToggle>("Music", settings);
+      toggle<AccelerometerToggle>("Tilt", settings).enablesAccelerometer = true;
+      toggle<AccelerometerToggle>("Touch", settings);
 
       var panel = main.additionalButtonsPanel = rect("Buttons", c);
       main.noAds = button("No Ads", panel);
@@ -158,14 +169,23 @@ namespace Example {
       BaseCar car = adv ? prefab<AdvancedCar>("Car") : prefab<Car>("Car");
       car.body = car.gameObject.AddComponent<Rigidbody2D>();
       car.gameObject.AddComponent<BoxCollider2D>();
-      var ui = playUI(adv);
       // The fuel edition keeps the level select screen of its first world, so it has only that world.
       data.worlds = new WorldData[adv ? 1 : worldNames.Length];
-      for (var i = 0; i < data.worlds.Length; i++) data.worlds[i] = world(worldNames[i], i == 0, car, ui);
+      for (var i = 0; i < data.worlds.Length; i++) data.worlds[i] = world(worldNames[i], i == 0, car, playUI(
+        adv ? typeof(AdvancedPlayUI) : fkr ? (i == 0 ? typeof(RCPlayUI) : typeof(TankPlayUI))
+        : i == 1 ? typeof(FirefighterPlayUI) : typeof(StandardPlayUI)));
 
       if (data is DataForGameTypeAdvanced a) a.refillFuel = iap("refill_fuel", 99);
       if (data is DataForGameTypePony p) p.ponyScreenPrefab = ponyScreen();
-      if (data is DataForGameTypeFKR f) currency(f.currencyModule, c, panel, root);
+      if (data is DataForGameTypeFKR f) {
+        currency(f.currencyModule, c, panel, root);
+        f.voiceOverSounds = new VoiceOverSounds();
+        foreach (var field in typeof(VoiceOverSounds).GetFields()) {
+          var sound = add<SoundInfo>(field.Name, main);
+          sound.clip = new AudioClip { length = 2 };
+          field.SetValue(f.voiceOverSounds, sound);
+        }
+      }
       return main;
     }
 
@@ -189,8 +209,8 @@ namespace Example {
       return data;
     }
 
-    static PlayUI playUI(bool adv) {
-      var ui = adv ? prefab<AdvancedPlayUI>("Controls") : prefab<StandardPlayUI>("Controls");
+    static PlayUI playUI(System.Type type) {
+      var ui = (StandardPlayUI) Host.prefab(new GameObject("Controls")).AddComponent(type);
       var t = ui.controls = ui.transform;
       ui.gas = add<HoldButton>("Gas", t);
       ui.goButtonImage = ui.gas.gameObject.AddComponent<Image>();
@@ -204,6 +224,10 @@ namespace Example {
         a.achievement1Text = add<Text>("Achievement 1", t);
         a.achievement2Text = add<Text>("Achievement 2", t);
         a.starsText = add<Text>("Stars", t);
+      }
+      if (ui is ActionPlayUI action) {
+        action.action = add<HoldButton>("Action", t);
+        action.effectPrefab = prefab<ParticleSystem>("Effect");
       }
       return ui;
     }
@@ -233,6 +257,14 @@ namespace Example {
       info.closeButton = button("Close", info).gameObject;
     }
 
+    /// <summary>A settings toggle with its "On" and "Off" marks.</summary>
+    static T toggle<T>(string name, Component parent) where T : ToggleBinding {
+      var t = add<T>(name, parent);
+      t.whenEnabled = go("On", t);
+      t.whenDisabled = go("Off", t);
+      return t;
+    }
+
     static void unlockScreen(ItemUnlockScreen s) {
       s.buy = button("Buy", s);
       s.price = add<Text>("Price", s);
@@ -251,7 +283,15 @@ namespace Example {
       if (carSelect) s.carSelect = button("Car Select", t);
       s.stars = new[] { go("Star 1", t), go("Star 2", t), go("Star 3", t) };
       if (s is LevelFinishedScreenWithCoins wc) {
-        var box = wc.winningsBox = add<WinningsBox>("Reward Box", t);
+        var box = wc.winningsBox = add<WinningBoxRc>("Reward Box", t);
+        // The race trophies' coin multipliers for places 1 to 3.
+        object trophies = new WinningBoxRc.Trophies();
+        foreach (var (place, multiplier) in new[] { ("_first", 3), ("_second", 2), ("_third", 1) }) {
+          object trophy = new WinningBoxRc.TrophyData();
+          set(trophy, "_multiplier", multiplier);
+          set(trophies, place, trophy);
+        }
+        set(box, "_trophies", trophies);
         box.box = button("Open", box);
         box.doubleCoins = button("Double Coins", box);
         box.coinAmountText = add<Text>("Amount", box);
@@ -325,7 +365,7 @@ namespace Example {
       view.coinIcon = rect("Icon", view);
       view.buyCoinsButton = button("Buy Coins", view);
       m.buyBoxButton = add<BuyBoxButton>("Box Button", panel);
-      m.coinCollectSound = root.AddComponent<Audio>();
+      (m.coinCollectSound = root.AddComponent<Audio>()).clip = new AudioClip { length = 1 };
     }
 
     static IAP iap(string sku, int priceEuroCents) => new IAP { androidSku = sku, priceEuroCents = priceEuroCents };

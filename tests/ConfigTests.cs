@@ -12,7 +12,7 @@ namespace Game.Tests {
     [Fact]
     public void fetchedConfigsAreUsedAndCachedWithoutAServerTheCacheThenTheDefaults() {
       using (var server = new ConfigServer(ConfigServer.exampleConfig()))
-      using (var run = enterLevel(new GameRun("advanced", server.url))) {
+      using (var run = enterLevel(new GameRun("advanced", $"{GameRun.noServer} {server.url}"))) {
         Assert.Contains("Config game: loaded", run.log);
         Assert.DoesNotContain(adsInit, run.log);
         run.press("Canvas/Play/Controls(Clone)/Gas").wait(4).click("Canvas/Level Finished/Result(Clone)/Restart");

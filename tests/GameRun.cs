@@ -18,14 +18,15 @@ namespace Game.Tests {
     readonly TextWriter stdout = Console.Out;
     public readonly Main main;
 
-    /// <summary>fresh: the saved data of earlier runs is deleted first.</summary>
+    /// <summary>configUrl: one or more URLs, space-separated, in the order tried; fresh: the saved data
+    /// of earlier runs is deleted first.</summary>
     public GameRun(string edition, string configUrl = noServer, bool fresh = true) {
       Host.reset();
       // The console lives as long as the process; its handlers from earlier runs go.
       typeof(DConsole).GetField("onShow", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(DConsole.instance, null);
       if (fresh) clearData();
       Console.SetOut(output);
-      main = Example.Scene.build(edition, configUrl);
+      main = Example.Scene.build(edition, configUrl.Split(' '));
       // With a config server the frames are paced, so that its answers arrive within the game's wait.
       for (var n = 0; n < 1800 && !main.screens.start.gameObject.activeSelf; n++) {
         Host.step();
