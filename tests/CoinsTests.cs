@@ -1,7 +1,11 @@
 using Assets.Code.Currency;
 using Assets.Code.Models;
+using Assets.Code.Screens;
 using Billing;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Data;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
@@ -52,7 +56,12 @@ namespace Game.Tests {
         .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
         .press("Canvas/Play/Controls(Clone)/Gas").wait(4).click("Canvas/Level Finished/Result(Clone)/Home")
         .click("Canvas/Buttons/Back(Clone)").click("Canvas/Buttons/Back(Clone)").click("Canvas/World Select/Worlds/Desert");
+      // The SDK's own log says when the video plays: UI input is blocked before.
+      DConsole.instance.show();
+      Assert.Equal("done", DConsole.instance.run("AdBuddiz/Log Level=Info"));
       Assert.Equal("Car Select", run.click("Canvas/World Unlock/Watch Video").screen);
+      var video = run.log.Substring(run.log.IndexOf("Showing rewarded video"));
+      Assert.True(video.IndexOf("UI input off") < video.IndexOf("[AdBuddiz SDK] rewarded video watched"));
       Assert.Contains("AE_RVWatchedForWorld[world: Desert]", run.log);
       Assert.Equal("World Select", run.click("Canvas/Buttons/Back(Clone)").screen);
       Assert.Equal("Car Select", run.click("Canvas/World Select/Worlds/Desert").screen);
@@ -83,6 +92,26 @@ namespace Game.Tests {
       Assert.Equal("World Select", run.click("Canvas/Daily Rewards/Collect").screen);
       Assert.Equal(1, PrefVal.player.integer("freeBoxes", 0).value);
       Assert.Equal("World Select", run.click("Canvas/Buttons/Back(Clone)").click("Canvas/Start/Play").screen);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void aRaceWinPaysByThePlaceAndPlaysTheVoiceOversUnlessSoundIsOff(bool sound) {
+      using var server = new ConfigServer(ConfigServer.exampleConfig("\"levelCoins\": {\"minValue\": 500", "\"levelCoins\": {\"minValue\": 1000"));
+      Settings.soundsEnabled.value = sound;
+      try {
+        using var run = new GameRun("fkr", server.url).waitFor("Config tlpgame fetch").click("Canvas/Start/Play")
+          .click("Canvas/Daily Rewards/Collect").click("Canvas/World Select/Worlds/Hills")
+          .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
+          .press("Canvas/Play/Controls(Clone)/Gas").wait(2.5f);
+        // 2nd behind the racer: the reward times the 2nd trophy's multiplier (2) over the 1st's (3).
+        Assert.Equal("666", run.find("Canvas/Level Finished/Result(Clone)/Reward Box/Amount").GetComponent<Text>().text);
+        Assert.True(run.find("Sound coinsCountedSound"));
+        Assert.Equal(sound, run.find("Sound boxShownSound").GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(sound, GameObject.Find("AudioPlayer")?.GetComponent<AudioSource>().isPlaying ?? false);
+      }
+      finally { Settings.soundsEnabled.value = true; }
     }
 
     [Fact]

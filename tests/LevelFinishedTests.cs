@@ -29,7 +29,7 @@ namespace Game.Tests {
       if (shown == null) Assert.DoesNotContain("Interstitial shown", run.log);
       else {
         Assert.Contains(shown, run.log);
-        Assert.True(run.log.IndexOf("Game sound off") < run.log.IndexOf("Interstitial shown"));
+        Assert.True(run.log.IndexOf("Game sound off") < run.log.IndexOf(shown.EndsWith("Ogury") ? "[Presage SDK] interstitial shown" : shown));
         Assert.False(AudioListener.pause);
       }
     }

@@ -1,3 +1,4 @@
+using com.beltelor.LORVARELLib.Data;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,38 @@ namespace Game.Tests {
       Assert.Equal("Level Finished", run.screen);
       Assert.Equal("1", run.find("Canvas/Level Finished/Result(Clone)/Coins").GetComponent<UnityEngine.UI.Text>().text);
       Assert.Equal("Level Select", run.click("Canvas/Level Finished/Result(Clone)/Home").screen);
+    }
+
+    [Fact]
+    public void theBrakeSlowsTheCarAtTopSpeedAndTheGasDrivesOnAfterBraking() {
+      using var run = new GameRun("pony").click(play).click("Canvas/Customize(Clone)/Play")
+        .click("Canvas/World Select/Worlds/Hills").click(level1);
+      var body = run.find("Car(Clone)").GetComponent<Rigidbody2D>();
+      string brake = "Canvas/Play/Controls(Clone)/Brake";
+      run.press(gas).wait(1);
+      Assert.True(body.velocity.x >= 19);
+      Host.pointerUp(run.find(gas));
+      run.press(brake).wait(.3f);
+      Assert.True(body.velocity.x < 15);
+      Host.pointerUp(run.wait(2).find(brake));
+      run.press(gas).wait(2);
+      Assert.True(body.velocity.x > 0);
+    }
+
+    /// <summary>The desert worlds: FKR's tank, Pony's fire engine.</summary>
+    [Theory]
+    [InlineData("fkr", "Canvas/Daily Rewards/Collect", "Canvas/Car Select/Cars(Clone)/Car 1")]
+    [InlineData("pony", "Canvas/Customize(Clone)/Play", null)]
+    public void theActionButtonPlaysTheEffectWhileHeld(string edition, string next, string car) {
+      GameRun.clearData();
+      PrefVal.player.boolean("unlockedAll", false).value = true;
+      using var run = new GameRun(edition, fresh: false).click(play).click(next).click("Canvas/World Select/Worlds/Desert");
+      if (car != null) run.click(car);
+      var effect = run.click(level1).press("Canvas/Play/Controls(Clone)/Action").wait(.2f).find("Effect(Clone)").GetComponent<ParticleSystem>();
+      Assert.True(effect.isPlaying);
+      Host.pointerUp(run.find("Canvas/Play/Controls(Clone)/Action"));
+      run.wait(.2f);
+      Assert.False(effect.isPlaying);
     }
 
     [Fact]

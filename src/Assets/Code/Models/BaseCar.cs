@@ -53,10 +53,12 @@ namespace Assets.Code.Models {
     }
 
     public virtual void updatePhysics(DriveMode mode, float tilt) {
-      if (!wheelPositionsLocked && mode != DriveMode.Nothing && body.velocity.magnitude < maxSpeed) {
+      if (!wheelPositionsLocked && mode != DriveMode.Nothing) {
         var angle = body.rotation * Mathf.Deg2Rad;
-        var dir = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
-        body.AddForce(dir * (mode == DriveMode.AccelerateForward ? acceleration : -acceleration));
+        var force = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * (mode == DriveMode.AccelerateForward ? acceleration : -acceleration);
+        var v = body.velocity;
+        // The top speed caps speeding up only: a force against the motion always applies.
+        if (v.magnitude < maxSpeed || force.x * v.x + force.y * v.y < 0) body.AddForce(force);
       }
       body.AddTorque(-tilt * tiltTorque);
     }

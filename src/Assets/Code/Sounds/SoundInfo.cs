@@ -13,14 +13,16 @@ namespace Assets.Code.Sounds {
     public float delayBetweenSounds = .2f;
     public int maxSimultaneousSounds = 4;
 
-    /// <summary>Plays on a new object of its own, which is removed when the clip has ended.</summary>
+    /// <summary>Plays, unless sound is off, on a new object of its own, which is kept across scene loads
+    /// and removed when the clip has ended.</summary>
     public AudioSource play(float volumeMultiplier = 1) {
       var go = new GameObject("Sound " + name);
+      DontDestroyOnLoad(go);
       var source = go.AddComponent<AudioSource>();
       source.clip = clip;
       source.volume = volume * volumeMultiplier;
       source.outputAudioMixerGroup = mixerGroup;
-      source.Play();
+      if (Screens.Settings.soundsEnabled.value) source.Play();
       Destroy(go, clip ? clip.length : 0);
       return source;
     }
@@ -84,7 +86,7 @@ namespace Assets.Code.Sounds {
     static AudioSource source;
 
     public static void play(Utils.Audio audio) {
-      if (!audio || !audio.clip) return;
+      if (!audio || !audio.clip || !Screens.Settings.soundsEnabled.value) return;
       if (!source) {
         var go = new GameObject(nameof(AudioPlayer));
         Object.DontDestroyOnLoad(go);

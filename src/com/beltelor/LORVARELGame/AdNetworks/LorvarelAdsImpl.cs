@@ -60,9 +60,10 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
     static void log(string msg) { if (Log.isInfo) Log.info($"[{nameof(LORVARELAds)}] {msg}"); }
 
-    /// <summary>Sound and UI input stay blocked until the shown ad's future completes.</summary>
-    Future<bool> whileShowing(Future<bool> shown) {
+    /// <summary>Sound and UI input are blocked before the ad shows, until its future completes.</summary>
+    Future<bool> whileShowing(Fn<Future<bool>> show) {
       adShowing.value = true;
+      var shown = show();
       shown.onComplete(_ => adShowing.value = false);
       return shown;
     }
@@ -81,7 +82,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     Future<Option<AdNetwork>> tryInterstitial(ImmutableArray<InterstitialFns> fnss, int idx) {
       if (idx >= fnss.Length) return Future.successful(F.none<AdNetwork>());
       var fns = fnss[idx];
-      return whileShowing(fns.show()).flatMap(shown => {
+      return whileShowing(fns.show).flatMap(shown => {
         fns.tryCache();
         return shown ? Future.successful(F.some(fns.network)) : tryInterstitial(fnss, idx + 1);
       });
@@ -95,7 +96,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       foreach (var video in each(p => p.incentivized).Where(v => from(v.network) && v.hasAd.value)) {
         var name = AdNetworkNames.name(video.network);
         log($"Showing rewarded video of {name}");
-        var watched = whileShowing(video.show());
+        var watched = whileShowing(video.show);
         watched.onComplete(w => log($"Rewarded video of {name} watched: {w}"));
         return F.some(watched);
       }
