@@ -22,6 +22,12 @@ namespace Game.Tests {
 
     static int coins => PrefVal.player.integer("coins", 0).value;
 
+    /// <summary>From the start, with the config of that URL, into the race of Hills 1, gas held.</summary>
+    static GameRun raceHills1(string configUrl) => new GameRun("fkr", configUrl).waitFor("Config tlpgame fetch")
+      .click("Canvas/Start/Play").click("Canvas/Daily Rewards/Collect").click("Canvas/World Select/Worlds/Hills")
+      .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
+      .press("Canvas/Play/Controls(Clone)/Gas");
+
     [Theory]
     [InlineData(1000, 0, "Lottery")]
     [InlineData(999, 0, "Buy Coins")]
@@ -51,10 +57,7 @@ namespace Game.Tests {
     [Fact]
     public void aWatchedVideoUnlocksAWorldForAWhile() {
       using var server = new ConfigServer(ConfigServer.exampleConfig("\"initLORVARELAdsAtNthLevelLoad\": 2", "\"initLORVARELAdsAtNthLevelLoad\": 1"));
-      using var run = new GameRun("fkr", server.url).waitFor("Config tlpgame fetch").click("Canvas/Start/Play")
-        .click("Canvas/Daily Rewards/Collect").click("Canvas/World Select/Worlds/Hills")
-        .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
-        .press("Canvas/Play/Controls(Clone)/Gas").wait(4).click("Canvas/Level Finished/Result(Clone)/Home")
+      using var run = raceHills1(server.url).wait(4).click("Canvas/Level Finished/Result(Clone)/Home")
         .click("Canvas/Buttons/Back(Clone)").click("Canvas/Buttons/Back(Clone)").click("Canvas/World Select/Worlds/Desert");
       // The SDK's own log says when the video plays: UI input is blocked before.
       DConsole.instance.show();
@@ -101,10 +104,7 @@ namespace Game.Tests {
       using var server = new ConfigServer(ConfigServer.exampleConfig("\"levelCoins\": {\"minValue\": 500", "\"levelCoins\": {\"minValue\": 1000"));
       Settings.soundsEnabled.value = sound;
       try {
-        using var run = new GameRun("fkr", server.url).waitFor("Config tlpgame fetch").click("Canvas/Start/Play")
-          .click("Canvas/Daily Rewards/Collect").click("Canvas/World Select/Worlds/Hills")
-          .click("Canvas/Car Select/Cars(Clone)/Car 1").click("Canvas/Level Select/Levels(Clone)/Level 1")
-          .press("Canvas/Play/Controls(Clone)/Gas").wait(2.5f);
+        using var run = raceHills1(server.url).wait(2.5f);
         // 2nd behind the racer: the reward times the 2nd trophy's multiplier (2) over the 1st's (3).
         Assert.Equal("666", run.find("Canvas/Level Finished/Result(Clone)/Reward Box/Amount").GetComponent<Text>().text);
         Assert.True(run.find("Sound coinsCountedSound"));

@@ -6,6 +6,7 @@ namespace Game.Tests {
   public class StartAndPlayTests {
     const string play = "Canvas/Start/Play", car1 = "Canvas/Car Select/Cars(Clone)/Car 1",
       level1 = "Canvas/Level Select/Levels(Clone)/Level 1", gas = "Canvas/Play/Controls(Clone)/Gas",
+      brake = "Canvas/Play/Controls(Clone)/Brake", action = "Canvas/Play/Controls(Clone)/Action",
       back = "Canvas/Buttons/Back(Clone)", settings = "Canvas/Buttons/Settings(Clone)";
 
     [Theory]
@@ -47,7 +48,6 @@ namespace Game.Tests {
       using var run = new GameRun("pony").click(play).click("Canvas/Customize(Clone)/Play")
         .click("Canvas/World Select/Worlds/Hills").click(level1);
       var body = run.find("Car(Clone)").GetComponent<Rigidbody2D>();
-      string brake = "Canvas/Play/Controls(Clone)/Brake";
       run.press(gas).wait(1);
       Assert.True(body.velocity.x >= 19);
       Host.pointerUp(run.find(gas));
@@ -67,9 +67,9 @@ namespace Game.Tests {
       PrefVal.player.boolean("unlockedAll", false).value = true;
       using var run = new GameRun(edition, fresh: false).click(play).click(next).click("Canvas/World Select/Worlds/Desert");
       if (car != null) run.click(car);
-      var effect = run.click(level1).press("Canvas/Play/Controls(Clone)/Action").wait(.2f).find("Effect(Clone)").GetComponent<ParticleSystem>();
+      var effect = run.click(level1).press(action).wait(.2f).find("Effect(Clone)").GetComponent<ParticleSystem>();
       Assert.True(effect.isPlaying);
-      Host.pointerUp(run.find("Canvas/Play/Controls(Clone)/Action"));
+      Host.pointerUp(run.find(action));
       run.wait(.2f);
       Assert.False(effect.isPlaying);
     }
