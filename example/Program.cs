@@ -65,7 +65,9 @@ namespace Example {
           var root = GameObject.Find(arg);
           if (!root) Console.WriteLine($"No active object at '{arg}'");
           else foreach (var t in root.GetComponentsInChildren<Transform>()) {
-            var text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text;
+            var playing = t.GetComponent<ParticleSystem>()?.isPlaying ?? t.GetComponent<AudioSource>()?.isPlaying;
+            var text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text
+              ?? (playing == null ? null : playing.Value ? "playing" : "stopped");
             Console.WriteLine(path(t, root.transform) + (text == null ? "" : $": {text}"));
           }
           break;
