@@ -113,10 +113,10 @@ namespace Example {
 
       var wu = sb.worldUnlock = screen<WorldUnlockScreen>("World Unlock", c);
       unlockScreen(wu);
-      wu.watchVideo = button("Watch Video", wu);
       var cu = sb.carUnlock = screen<CarUnlockScreen>("Car Unlock", c);
       unlockScreen(cu);
       if (fkr) {
+        wu.watchVideo = button("Watch Video", wu);
         wu.buyWithCoins = button("Buy With Coins", wu);
         wu.coinPrice = add<Text>("Coin Price", wu);
         cu.buyWithCoins = button("Buy With Coins", cu);

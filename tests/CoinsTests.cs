@@ -104,12 +104,14 @@ namespace Game.Tests {
       using var server = new ConfigServer(ConfigServer.exampleConfig("\"levelCoins\": {\"minValue\": 500", "\"levelCoins\": {\"minValue\": 1000"));
       Settings.soundsEnabled.value = sound;
       try {
-        using var run = raceHills1(server.url).wait(2.5f);
+        using var run = raceHills1(server.url).wait(2.9f);
         // 2nd behind the racer: the reward times the 2nd trophy's multiplier (2) over the 1st's (3).
         Assert.Equal("666", run.find("Canvas/Level Finished/Result(Clone)/Reward Box/Amount").GetComponent<Text>().text);
-        Assert.True(run.find("Sound coinsCountedSound"));
-        Assert.Equal(sound, run.find("Sound boxShownSound").GetComponent<AudioSource>().isPlaying);
+        // The coins are counted up, then the box pops in.
+        Assert.Equal(sound, run.find("Sound coinsCountedSound").GetComponent<AudioSource>().isPlaying);
+        Assert.Null(GameObject.Find("Sound boxShownSound"));
         Assert.Equal(sound, GameObject.Find("AudioPlayer")?.GetComponent<AudioSource>().isPlaying ?? false);
+        Assert.Equal(sound, run.wait(.5f).find("Sound boxShownSound").GetComponent<AudioSource>().isPlaying);
       }
       finally { Settings.soundsEnabled.value = true; }
     }

@@ -95,7 +95,8 @@ namespace Assets.Code.Init {
       var logo = Future<Texture2D>.unfulfilled;
       var greedyGame = F.opt(greedyGameManager);
       var unlockScreens = ImmutableArray.Create<ItemUnlockScreen>(screens.worldUnlock, screens.carUnlock);
-      var unlockScreensWithAds = ImmutableArray.Create<ItemUnlockScreenWithAds>(screens.worldUnlock);
+      // A video unlocks a world for a while in FKR only.
+      var unlockScreensWithAds = ImmutableArray<ItemUnlockScreenWithAds>.Empty;
       var buyWholeGameScreens = ImmutableArray.Create<IHasBuyWholeGameButton>(screens.worldUnlock, screens.carUnlock);
 
       if (gameData is DataForGameTypeAdvanced advanced) {
@@ -122,6 +123,7 @@ namespace Assets.Code.Init {
         var common = parsed.immediateConfigs.gameCommon;
         var gameConfig = parsed.immediateConfigs.game;
         var adsSubsystem = ads(parsed);
+        unlockScreensWithAds = ImmutableArray.Create<ItemUnlockScreenWithAds>(screens.worldUnlock);
         var c = fkr.currencyModule;
         var coins = new GameCoinsModel();
         var freeBoxes = new GameFreeBoxesModel();

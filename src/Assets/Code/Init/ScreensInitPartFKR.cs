@@ -113,7 +113,8 @@ namespace Assets.Code.Init {
       foreach (var sounds in gameData.voiceOver) {
         foreach (var finished in F.opt(screens.levelFinished.currentScreen as LevelFinishedScreenWithCoins)) {
           finished.init(coinCollectSound);
-          // Every sound, this one too, outlives a scene load until its clip ends (SoundInfo.play).
+          // Only the box-shown sound is kept non-persistent; the level select sound below survives
+          // a scene load.
           finished.onBoxShown.subscribe(_ => stopAndPlaySound(sounds.boxShownSound, dontDestroyOnLoad: false));
           finished.onCoinsCounted.subscribe(_ => stopAndPlaySound(sounds.coinsCountedSound));
           // The left branch of the box result plays the car sound, the right one the coins sound.

@@ -13,11 +13,9 @@ namespace Assets.Code.Sounds {
     public float delayBetweenSounds = .2f;
     public int maxSimultaneousSounds = 4;
 
-    /// <summary>Plays, unless sound is off, on a new object of its own, which is kept across scene loads
-    /// and removed when the clip has ended.</summary>
+    /// <summary>Plays, unless sound is off, on a new object of its own, which is removed when the clip has ended.</summary>
     public AudioSource play(float volumeMultiplier = 1) {
       var go = new GameObject("Sound " + name);
-      DontDestroyOnLoad(go);
       var source = go.AddComponent<AudioSource>();
       source.clip = clip;
       source.volume = volume * volumeMultiplier;

@@ -6,6 +6,8 @@ using Assets.Code.Sounds;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
+using DG.Tweening;
+using UnityEngine;
 
 namespace Assets.Code.Screens.Forwarded {
   /// <summary>
@@ -56,7 +58,6 @@ namespace Assets.Code.Screens.Forwarded {
 
       addCoins(data.coins);
       if (data.coins > 0) foreach (var s in coinSound) AudioPlayer.play(s);
-      onCoinsCounted.push(F.unit);
 
       var range = fkr.coins.levelCoins;
       reward = random.Next(range.minValue, range.maxValue + 1)
@@ -66,7 +67,13 @@ namespace Assets.Code.Screens.Forwarded {
         reward = reward * trophy.multiplier / rc.denominator;
       winningsBox.coinAmountText.text = reward.ToString();
       winningsBox.doubleCoins.gameObject.SetActive(true);
-      onBoxShown.push(F.unit);
+      // The counter counts the coins up, then the box pops in.
+      var box = winningsBox.box.transform;
+      box.localScale = Vector3.one * .2f;
+      foreach (var t in coins) DOTween.Sequence()
+        .InsertCallback(t._2.countSeconds, () => onCoinsCounted.push(F.unit))
+        .Insert(t._2.countSeconds, box.DOScale(Vector3.one, .5f))
+        .AppendCallback(() => onBoxShown.push(F.unit));
     }
 
     void addCoins(int amount) { foreach (var c in gameCoins) c.coins += amount; }
