@@ -96,7 +96,8 @@ namespace Assets.Code.Init {
       var greedyGame = F.opt(greedyGameManager);
       var unlockScreens = ImmutableArray.Create<ItemUnlockScreen>(screens.worldUnlock, screens.carUnlock);
       // A video unlocks a world for a while in FKR only.
-      var unlockScreensWithAds = ImmutableArray<ItemUnlockScreenWithAds>.Empty;
+      var unlockScreensWithAds = gameData is DataForGameTypeFKR
+        ? ImmutableArray.Create<ItemUnlockScreenWithAds>(screens.worldUnlock) : ImmutableArray<ItemUnlockScreenWithAds>.Empty;
       var buyWholeGameScreens = ImmutableArray.Create<IHasBuyWholeGameButton>(screens.worldUnlock, screens.carUnlock);
 
       if (gameData is DataForGameTypeAdvanced advanced) {
@@ -123,7 +124,6 @@ namespace Assets.Code.Init {
         var common = parsed.immediateConfigs.gameCommon;
         var gameConfig = parsed.immediateConfigs.game;
         var adsSubsystem = ads(parsed);
-        unlockScreensWithAds = ImmutableArray.Create<ItemUnlockScreenWithAds>(screens.worldUnlock);
         var c = fkr.currencyModule;
         var coins = new GameCoinsModel();
         var freeBoxes = new GameFreeBoxesModel();
