@@ -31,6 +31,7 @@ namespace Game.Tests {
         Assert.Contains(shown, run.log);
         Assert.True(run.log.IndexOf("Game sound off") < run.log.IndexOf(shown.EndsWith("Ogury") ? "[Presage SDK] interstitial shown" : shown));
         Assert.False(AudioListener.pause);
+        Assert.DoesNotContain("OGuryFetchExpired", run.wait(6).log);
       }
     }
 

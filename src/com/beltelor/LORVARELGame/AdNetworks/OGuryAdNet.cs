@@ -75,11 +75,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           // or the timeout firing after the ad was found, is ignored.
           Action onAdFound = () => promise.tryComplete(true);
           Action onAdNotFound = () => promise.tryComplete(false);
-          // The timeout is never cancelled, so the expiry event is reported to analytics even when
-          // the ad was already found.
+          // The expiry event is reported only when no outcome came before the timeout.
           ASync.WithDelay(
             data.cfg.maxWaitForAdSeconds.seconds,
             () => {
+              if (future.isCompleted) return;
               data.analytics.report(
                 new AE_LORVARELAds_OGuryFetchExpired(data.cfg.maxWaitForAdSeconds), reportToMixpanel: false
               );

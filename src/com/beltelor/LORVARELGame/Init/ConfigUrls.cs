@@ -9,7 +9,7 @@ namespace com.beltelor.LORVARELGame.Init {
    **/
   public struct ConfigUrls {
     public static readonly ConfigUrls PRODUCTION_URLS = new ConfigUrls(
-      F.iArrayFill(3, idx => $"http://{idx+1}.config.gameconfigs.example/configs-v2/configs.json")
+      F.iArrayFill(3, idx => $"https://{idx+1}.config.gameconfigs.example/configs-v2/configs.json")
     );
 
     public readonly ImmutableArray<string> gameCommon;
