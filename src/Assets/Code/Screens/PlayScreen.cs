@@ -233,6 +233,7 @@ namespace Assets.Code.Screens {
         if (Input.GetKeyDown(KeyCode.A)) toggledGoButton = !toggledGoButton;
         if (Input.GetKeyDown(KeyCode.F)) finish();
       }
+      if (!initialized) return;
       var carLoc = car.body.transform.position;
 
       // The camera pulls further out as the car goes faster; a custom zoom, when set, replaces
@@ -327,6 +328,18 @@ namespace Assets.Code.Screens {
       moveCamera = true;
 
       levelGO = GameObject.Find("Level");
+      var startPosition = GameObject.Find("Level/Start Position");
+
+      // An early return leaves initialized false, so FixedUpdate and Update do nothing for a level
+      // that could not be set up.
+      if (levelGO == null || startPosition == null) {
+        Log.error("Can't initialize level. " +
+          $"[scene name={SceneManager.GetActiveScene().name}]" +
+          $"[levelGO={levelGO}][startPos={startPosition}]"
+        );
+        return this;
+      }
+
       level = levelGO.GetComponent<Level>();
       
       worldLp = F.opt(level.worldBindingLp).getOrElse(delegate {
@@ -339,18 +352,6 @@ namespace Assets.Code.Screens {
       // Levels without their own finish delay wait half a second between crossing the line and
       // reporting a win.
       finishDelaySeconds = level.useFinishDelay ? level.finishDelaySeconds : .5f;
-
-      var startPosition = GameObject.Find("Level/Start Position");
-
-      // An early return leaves initialized false, so FixedUpdate does nothing for a level that
-      // could not be set up.
-      if (levelGO == null || startPosition == null) {
-        Log.error("Can't initialize level. " +
-          $"[scene name={SceneManager.GetActiveScene().name}]" +
-          $"[levelGO={levelGO}][startPos={startPosition}]"
-        );
-        return this;
-      }
 
       coins = 0;
       distance = 0;
@@ -677,14 +678,14 @@ namespace Assets.Code.Screens {
         activeCollisionSounds.TryGetValue(soundId, out activeSounds);
 
         //check sound limit pre-play
-        bool shouldPlaySound = (rel < 8 && activeSounds < 1) || activeSounds < 4;
+        bool shouldPlaySound = (rel < 8 && activeSounds < 1) || (rel >= 8 && activeSounds < 4);
 
         //if custom delay is set we want it more
         if (sound.customDelay) {
           // With a custom delay the stacking cap for hard hits comes from the sound's own limit
           // instead of 4; soft hits still need zero active copies.
           shouldPlaySound = (rel < 8 && activeSounds < 1)
-              || activeSounds < sound.maxSimultaneousSounds;
+              || (rel >= 8 && activeSounds < sound.maxSimultaneousSounds);
         }
 
         //play sound

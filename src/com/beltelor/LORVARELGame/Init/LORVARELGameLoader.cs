@@ -276,6 +276,7 @@ namespace com.beltelor.LORVARELGame.Init
             () => self.lorvarelCfgCache.flatMap(blob => LORVARELCacheFilesystem.read(blob, log)), 
             cfgSrc => {
               timing.openScope("LORVARELConfig");
+              var cacheExisted = self.lorvarelCfgCache.exists(a => a.cached);
               var cfgOpt =
                 parseAndCacheConfig(
                   cfgSrc,
@@ -283,7 +284,6 @@ namespace com.beltelor.LORVARELGame.Init
                     (path, cfg) => new LORVARELConfig(cfg, geocodeOpt, noAdsSku, timing)
                   ), self.lorvarelCfgCache, log, timing
                 );
-              var cacheExisted = self.lorvarelCfgCache.exists(a => a.cached);
               analytics.report(new AE_Loader_InitCfg_LORVARELGame(cacheExisted));
               // This forces a collection after the parse to free the temporary JSON objects before
               // the game continues.
