@@ -427,7 +427,7 @@ namespace Assets.Code.Init {
 
       // The handler removes itself on its first call, so each loadLevel reacts to exactly one
       // Level.onLevelStart, even though the event outlives this load.
-      System.Act<Level> loadHandler = null;
+      System.Action<Level> loadHandler = null;
       loadHandler = _ => {
         Level.onLevelStart -= loadHandler;
 
