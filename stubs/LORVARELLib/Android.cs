@@ -25,13 +25,13 @@ namespace com.beltelor.LORVARELLib.Android {
     public static Context appContext => new Context(current.Call<AndroidJavaObject>("getApplicationContext"));
 
     /// <summary>Runs act on the activity's UI thread.</summary>
-    public static void runOnUI(Act act) => current.Call("runOnUiThread", new Runnable(act));
+    public static void runOnUI(Action act) => current.Call("runOnUiThread", new Runnable(act));
   }
 
   /// <summary>A java.lang.Runnable that runs act.</summary>
   public class Runnable : JavaProxy {
-    readonly Act act;
-    public Runnable(Act act) : base("java.lang.Runnable") { this.act = act; }
+    readonly Action act;
+    public Runnable(Action act) : base("java.lang.Runnable") { this.act = act; }
     public void run() => act();
   }
 

@@ -16,9 +16,9 @@ namespace com.beltelor.LORVARELLib.Concurrent {
       f.tryComplete(a);
       return f;
     }
-    public static Future<A> a<A>(Act<Promise<A>> body) => Future<A>.async(body);
-    public static Future<A> async<A>(Act<Promise<A>> body) => Future<A>.async(body);
-    public static Future<A> async<A>(Act<Promise<A>, Future<A>> body) => Future<A>.async(body);
+    public static Future<A> a<A>(Action<Promise<A>> body) => Future<A>.async(body);
+    public static Future<A> async<A>(Action<Promise<A>> body) => Future<A>.async(body);
+    public static Future<A> async<A>(Action<Promise<A>, Future<A>> body) => Future<A>.async(body);
     public static Future<A> async<A>(out Promise<A> promise) => Future<A>.async(out promise);
 
     /// <summary>Runs the coroutine in the frame loop; completes when it ends.</summary>
@@ -40,16 +40,16 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     public static Future<A> unfulfilled => new Future<A>();
 
     Option<A> _value;
-    List<Act<A>> listeners = new List<Act<A>>();
+    List<Action<A>> listeners = new List<Action<A>>();
 
     internal Future() { }
 
-    public static Future<A> async(Act<Promise<A>> body) {
+    public static Future<A> async(Action<Promise<A>> body) {
       var f = new Future<A>();
       body(new Promise<A>(f));
       return f;
     }
-    public static Future<A> async(Act<Promise<A>, Future<A>> body) {
+    public static Future<A> async(Action<Promise<A>, Future<A>> body) {
       var f = new Future<A>();
       body(new Promise<A>(f), f);
       return f;
@@ -73,7 +73,7 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     }
 
     /// <summary>Calls f with the value now if completed, else when it completes.</summary>
-    public void onComplete(Act<A> f) {
+    public void onComplete(Action<A> f) {
       if (_value.isSome) f(_value.get);
       else listeners.Add(f);
     }
@@ -110,7 +110,7 @@ namespace com.beltelor.LORVARELLib.Concurrent {
 
   public static class ASync {
     class Behaviour : MonoBehaviour {
-      internal readonly ConcurrentQueue<Act> mainThreadQueue = new ConcurrentQueue<Act>();
+      internal readonly ConcurrentQueue<Action> mainThreadQueue = new ConcurrentQueue<Action>();
       void Update() { while (mainThreadQueue.TryDequeue(out var a)) a(); }
     }
 
@@ -124,15 +124,15 @@ namespace com.beltelor.LORVARELLib.Concurrent {
       return _behaviour;
     } }
 
-    internal static void enqueueForMainThread(Act a) => behaviour.mainThreadQueue.Enqueue(a);
+    internal static void enqueueForMainThread(Action a) => behaviour.mainThreadQueue.Enqueue(a);
 
     internal static Coroutine StartCoroutine(IEnumerator coroutine) => behaviour.StartCoroutine(coroutine);
 
     /// <summary>Runs act after the given seconds, in the frame loop (on behaviour if given).</summary>
-    public static Coroutine WithDelay(float seconds, Act act, MonoBehaviour behaviour = null) =>
+    public static Coroutine WithDelay(float seconds, Action act, MonoBehaviour behaviour = null) =>
       (behaviour ? behaviour : ASync.behaviour).StartCoroutine(delayed(seconds, act));
 
-    static IEnumerator delayed(float seconds, Act act) {
+    static IEnumerator delayed(float seconds, Action act) {
       yield return new WaitForSeconds(seconds);
       act();
     }
@@ -157,7 +157,7 @@ namespace com.beltelor.LORVARELLib.Concurrent {
 
     public static bool isMainThread => Environment.CurrentManagedThreadId == mainThreadId;
 
-    public static void run(Act a) {
+    public static void run(Action a) {
       if (isMainThread) a();
       else ASync.enqueueForMainThread(a);
     }

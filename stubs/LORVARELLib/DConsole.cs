@@ -11,7 +11,7 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
     public static readonly bool[] bools = { true, false };
 
     /// <summary>Handlers that register their commands each time the console is shown.</summary>
-    public event Act<DConsole> onShow;
+    public event Action<DConsole> onShow;
 
     readonly List<KeyValuePair<string, Fn<object>>> commands = new List<KeyValuePair<string, Fn<object>>>();
     bool shown;
@@ -44,7 +44,7 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
     public readonly string group;
     public DConsoleRegistrar(DConsole console, string group) { this.console = console; this.group = group; }
 
-    public void register(string name, Act run) => console.add(group, name, () => { run(); return "done"; });
+    public void register(string name, Action run) => console.add(group, name, () => { run(); return "done"; });
     public void register<A>(string name, Fn<A> run) => console.add(group, name, () => run());
   }
 }

@@ -34,7 +34,7 @@ namespace com.beltelor.LORVARELLib.Extensions {
   public static class ValueExts {
     public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
     /// <summary>Calls f with a, gives a.</summary>
-    public static A tap<A>(this A a, System.Act<A> f) { f(a); return a; }
+    public static A tap<A>(this A a, System.Action<A> f) { f(a); return a; }
   }
 
   public static class UnityExts {

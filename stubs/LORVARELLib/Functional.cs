@@ -1,15 +1,8 @@
 // Replaces the maker's helper library com.beltelor.LORVARELLib.Functional (Option, Either, Tpl, Unit,
-// These, LazyVal, Try, F helpers, Fn delegates) and its Act delegates in namespace System.
+// These, LazyVal, Try, F helpers, Fn delegates).
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using com.beltelor.LORVARELLib.Concurrent;
-
-namespace System {
-  public delegate void Act();
-  public delegate void Act<in A>(A a);
-  public delegate void Act<in A, in B>(A a, B b);
-  public delegate void Act<in A, in B, in C>(A a, B b, C c);
-}
 
 namespace com.beltelor.LORVARELLib.Functional {
   using System;
@@ -44,11 +37,11 @@ namespace com.beltelor.LORVARELLib.Functional {
     public bool exists(A a) => isSome && EqualityComparer<A>.Default.Equals(value, a);
     public B fold<B>(B ifEmpty, Fn<A, B> ifSome) => isSome ? ifSome(value) : ifEmpty;
     public B fold<B>(Fn<B> ifEmpty, Fn<A, B> ifSome) => isSome ? ifSome(value) : ifEmpty();
-    public void voidFold(Act ifEmpty, Act<A> ifSome) { if (isSome) ifSome(value); else ifEmpty(); }
+    public void voidFold(Action ifEmpty, Action<A> ifSome) { if (isSome) ifSome(value); else ifEmpty(); }
     public A getOrElse(A a) => isSome ? value : a;
     public A getOrElse(Fn<A> f) => isSome ? value : f();
-    public Option<A> tap(Act<A> f) { if (isSome) f(value); return this; }
-    public void voreach(Act<A> f) { if (isSome) f(value); }
+    public Option<A> tap(Action<A> f) { if (isSome) f(value); return this; }
+    public void voreach(Action<A> f) { if (isSome) f(value); }
     public IEnumerable<A> asEnum() { if (isSome) yield return value; }
     public Future<A> toFuture() => isSome ? Future.successful(value) : Future<A>.unfulfilled;
     public IEnumerator<A> GetEnumerator() => asEnum().GetEnumerator();
@@ -81,7 +74,7 @@ namespace com.beltelor.LORVARELLib.Functional {
     public Option<A> leftValue => isRight ? Option<A>.None : new Option<A>(left);
     public Option<B> rightValue => isRight ? new Option<B>(right) : Option<B>.None;
     public C fold<C>(Fn<A, C> onLeft, Fn<B, C> onRight) => isRight ? onRight(right) : onLeft(left);
-    public void voidFold(Act<A> onLeft, Act<B> onRight) { if (isRight) onRight(right); else onLeft(left); }
+    public void voidFold(Action<A> onLeft, Action<B> onRight) { if (isRight) onRight(right); else onLeft(left); }
     public Either<A, C> map<C>(Fn<B, C> f) => isRight ? Either<A, C>.Right(f(right)) : Either<A, C>.Left(left);
     public Either<A, C> flatMap<C>(Fn<B, Either<A, C>> f) => isRight ? f(right) : Either<A, C>.Left(left);
     public override string ToString() => isRight ? $"Right({right})" : $"Left({left})";

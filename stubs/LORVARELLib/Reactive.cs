@@ -15,12 +15,12 @@ namespace com.beltelor.LORVARELLib.Reactive {
   }
 
   public interface IObservable<out A> {
-    ISubscription subscribe(Act<A> onEvent);
+    ISubscription subscribe(Action<A> onEvent);
 
     /// <summary>Subscribes until the given engine object is destroyed.</summary>
-    ISubscription subscribeWhileAlive(UnityEngine.Object alive, Act<A> onEvent) => whileAlive(this, alive, onEvent);
+    ISubscription subscribeWhileAlive(UnityEngine.Object alive, Action<A> onEvent) => whileAlive(this, alive, onEvent);
 
-    internal static ISubscription whileAlive(IObservable<A> o, UnityEngine.Object alive, Act<A> onEvent) {
+    internal static ISubscription whileAlive(IObservable<A> o, UnityEngine.Object alive, Action<A> onEvent) {
       ISubscription sub = null;
       sub = o.subscribe(a => {
         if (alive) onEvent(a);
@@ -41,8 +41,8 @@ namespace com.beltelor.LORVARELLib.Reactive {
   }
 
   public class Subscription : ISubscription {
-    Act onUnsubscribe;
-    public Subscription(Act onUnsubscribe) { this.onUnsubscribe = onUnsubscribe; }
+    Action onUnsubscribe;
+    public Subscription(Action onUnsubscribe) { this.onUnsubscribe = onUnsubscribe; }
     public void unsubscribe() {
       var a = onUnsubscribe;
       onUnsubscribe = null;
@@ -51,18 +51,18 @@ namespace com.beltelor.LORVARELLib.Reactive {
   }
 
   public class Observable<A> : IObservable<A> {
-    readonly List<Act<A>> subscribers = new List<Act<A>>();
+    readonly List<Action<A>> subscribers = new List<Action<A>>();
 
     protected void submit(A a) {
       foreach (var s in subscribers.ToArray()) s(a);
     }
 
-    public virtual ISubscription subscribe(Act<A> onEvent) {
+    public virtual ISubscription subscribe(Action<A> onEvent) {
       subscribers.Add(onEvent);
       return new Subscription(() => subscribers.Remove(onEvent));
     }
 
-    public ISubscription subscribeWhileAlive(UnityEngine.Object alive, Act<A> onEvent) =>
+    public ISubscription subscribeWhileAlive(UnityEngine.Object alive, Action<A> onEvent) =>
       IObservable<A>.whileAlive(this, alive, onEvent);
   }
 
@@ -85,7 +85,7 @@ namespace com.beltelor.LORVARELLib.Reactive {
 
     public IRxVal<A> asVal => this;
 
-    public override ISubscription subscribe(Act<A> onEvent) {
+    public override ISubscription subscribe(Action<A> onEvent) {
       var s = base.subscribe(onEvent);
       onEvent(_value);
       return s;
@@ -108,7 +108,7 @@ namespace com.beltelor.LORVARELLib.Reactive {
     }
 
     public A value => current.value;
-    public ISubscription subscribe(Act<A> onEvent) => current.subscribe(onEvent);
+    public ISubscription subscribe(Action<A> onEvent) => current.subscribe(onEvent);
     public override string ToString() => $"RxVal({value})";
   }
 
@@ -126,7 +126,7 @@ namespace com.beltelor.LORVARELLib.Reactive {
     readonly IObservable<A> source;
     readonly Fn<A, B> f;
     public Mapped(IObservable<A> source, Fn<A, B> f) { this.source = source; this.f = f; }
-    public ISubscription subscribe(Act<B> onEvent) => source.subscribe(a => onEvent(f(a)));
+    public ISubscription subscribe(Action<B> onEvent) => source.subscribe(a => onEvent(f(a)));
   }
 
   public static class RxExts {
@@ -138,7 +138,7 @@ namespace com.beltelor.LORVARELLib.Reactive {
     public static IRxVal<Tpl<A, B>> zip<A, B>(this IRxVal<A> a, IRxVal<B> b) =>
       new RxValFn<Tpl<A, B>>(() => F.t(a.value, b.value), new[] { RxVal.boxed(a), RxVal.boxed(b) });
 
-    public static ISubscription subscribeForOneEvent<A>(this IObservable<A> o, Act<A> onEvent) {
+    public static ISubscription subscribeForOneEvent<A>(this IObservable<A> o, Action<A> onEvent) {
       ISubscription sub = null;
       var done = false;
       sub = o.subscribe(a => {

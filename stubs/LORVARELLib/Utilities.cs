@@ -23,7 +23,7 @@ namespace com.beltelor.LORVARELLib.Utilities {
   public interface ITimeContext {
     Duration passedSinceStartup { get; }
     /// <summary>Runs act once the duration has passed.</summary>
-    void after(Duration duration, Act act);
+    void after(Duration duration, Action act);
   }
 
   /// <summary>The engine's real-time clock; waits run in the frame loop.</summary>
@@ -32,6 +32,6 @@ namespace com.beltelor.LORVARELLib.Utilities {
     public static ITimeContext orDefault(ITimeContext tc) => tc ?? DEFAULT;
 
     public Duration passedSinceStartup => Duration.fromSeconds(UnityEngine.Time.realtimeSinceStartup);
-    public void after(Duration duration, Act act) => ASync.WithDelay(duration.seconds, act);
+    public void after(Duration duration, Action act) => ASync.WithDelay(duration.seconds, act);
   }
 }

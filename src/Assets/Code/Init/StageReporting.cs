@@ -4,9 +4,9 @@ namespace Assets.Code.Init {
   /// A pair of callbacks to run when a stage starts and when it finishes.
   /// </summary>
   public struct StageReporting<A> {
-    public Act<A> start, finish;
+    public Action<A> start, finish;
 
-    public StageReporting(Act<A> start, Act<A> finish) {
+    public StageReporting(Action<A> start, Action<A> finish) {
       this.start = start;
       this.finish = finish;
     }

@@ -112,12 +112,12 @@ namespace Assets.Code.Screens {
 
     private readonly Dictionary<int, int> activeCollisionSounds = new Dictionary<int, int>();
 
-    private static event Act<PlayScreen> _onPlayScreenInitialized;
+    private static event Action<PlayScreen> _onPlayScreenInitialized;
     /// <summary>
     /// If a PlayScreen is already live the callback runs at once and is not stored; otherwise it
     /// waits for the next init, which clears the queue after firing.
     /// </summary>
-    public static void onPlayScreenInitialized(Act<PlayScreen> callback) {
+    public static void onPlayScreenInitialized(Action<PlayScreen> callback) {
       foreach (var i in instance) {
         callback(i);
         return;
