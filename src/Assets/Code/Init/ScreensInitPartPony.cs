@@ -57,10 +57,10 @@ namespace Assets.Code.Init {
       PonyGameConfig gameConfig, DialogFactory dialogFactory, Future<Texture2D> mainLogoTextureReplacement
     ) {
       // Each call makes a new copy of the prefab, so calling a() twice gives two screens.
-      var ponyScreeen = gameData.ponyScreenPrefab.clone();
+      var ponyScreen = gameData.ponyScreenPrefab.clone();
 
       return new ScreensInitPartPony(
-        gameData, ponyScreeen, unlockedAll, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld,
+        gameData, ponyScreen, unlockedAll, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld,
         isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig, 
         gameConfigCommon, gameConfig, dialogFactory, mainLogoTextureReplacement
       );

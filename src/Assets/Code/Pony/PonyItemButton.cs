@@ -35,8 +35,8 @@ namespace Assets.Code.Pony {
             }
         }
 
-        public void setEquipped(bool equiped) {
-            equippedImage.SetActive(equiped);
+        public void setEquipped(bool equipped) {
+            equippedImage.SetActive(equipped);
         }
 
         public void setLockType(LockType lockType) {

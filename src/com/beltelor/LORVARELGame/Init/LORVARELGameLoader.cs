@@ -416,7 +416,7 @@ namespace com.beltelor.LORVARELGame.Init
             if (log.isInfo()) log.info($"Geocoding failed in {time}: {err}");
           },
           withUrl => {
-            if (log.isInfo()) log.info($"Geocoding suceeded in {time}: {withUrl}");
+            if (log.isInfo()) log.info($"Geocoding succeeded in {time}: {withUrl}");
           }
         );
       });
