@@ -154,7 +154,7 @@ namespace Assets.Code.Init {
       for (var i = 0; i < buyCoinsScreen.buttons.Count; i++) {
         var currentIap = iapCoins[i];
         var currentButton = buyCoinsScreen.buttons[i];
-        var itemPurchase = iab.getPurchase(iapCoins[i].skuForCurrentPlatform);
+        var itemPurchase = iab.getPurchase(currentIap.skuForCurrentPlatform);
 
         // Fallback price from config, e.g. 199 cents shows as 1.99 in the current culture's
         // currency format; replaced by the store price once details arrive, or blanked if they

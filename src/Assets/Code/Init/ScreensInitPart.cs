@@ -106,13 +106,12 @@ namespace Assets.Code.Init {
       this.useParentalGate = useParentalGate;
       loadLORVARELConfigAt = gameConfigCommon.init.initLORVARELConfigAtNthLevelLoad;
       loadLORVARELAdsAt = gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad;
-      this.dialogFactory = dialogFactory;
 
       // With one world the world select step is skipped; see onStartClickChangeScreen.
       singleLevelPack = wModels.Length == 1;
 
       // additionalScreens becomes an empty array when null.
-      screens.init(additionalScreens = additionalScreens ?? ImmutableArray<Screen>.Empty);
+      screens.init(additionalScreens ?? ImmutableArray<Screen>.Empty);
 
       sc = new ScreenController(screens, selectedWorld, analytics, gameConfigCommon, gameConfig);
       // Keeps the global settings in sync with the current screen for other systems.
@@ -345,7 +344,7 @@ namespace Assets.Code.Init {
       else if (evt is ScreenEventNextLevelClicked) {
         // On the last level of the world there is no next level, so the player is sent back one
         // screen instead.
-        if ((selectedLevelNumber.value >= selectedWorld.value.binding.numberOfLevels)) {
+        if (selectedLevelNumber.value >= selectedWorld.value.binding.numberOfLevels) {
           sc.back();
         }
         else {

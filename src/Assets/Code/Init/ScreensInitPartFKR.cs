@@ -191,7 +191,7 @@ namespace Assets.Code.Init {
       }
       // The lottery button only appears on configured screens while the selected world still has
       // locked cars.
-      var hasCarsToUnlockInCurrentWorld = selectedWorld.value.carsSkinModels.Where(c => !c.isUnlocked.value).ToList().Count > 0;
+      var hasCarsToUnlockInCurrentWorld = selectedWorld.value.carsSkinModels.Any(c => !c.isUnlocked.value);
       var windowStatus = screen.isScreenNameInList(screensToShowBuyBoxButton) && hasCarsToUnlockInCurrentWorld;
       lotteryButton.gameObject.SetActive(windowStatus);
       backButton.gameObject.SetActive(screen.backButtonEnabled(gameFlavor));

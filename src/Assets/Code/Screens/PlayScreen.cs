@@ -530,8 +530,7 @@ namespace Assets.Code.Screens {
     public override bool disable(IScreen newScreen) {
       // A parental gate only pauses play, so the level can resume when this screen is enabled
       // again.
-      var popup = newScreen as ParentalGateScreen;
-      if (popup != null) {
+      if (newScreen is ParentalGateScreen) {
         pause();
         return true;
       }

@@ -28,8 +28,7 @@ namespace Assets.Code.Utils {
       // A new batch is placed once the camera is within frameSize of the last coin, one batch per
       // physics step at most.
       if (camPos > lastGenerated - frameSize) {
-        var genPosX = lastGenerated;
-        genPosX += interval;
+        var genPosX = lastGenerated + interval;
         for (var i = 0; i < count; i++) {
           genPosX += spacing;
           // coinOffset lifts the coin above the hill surface at that X.

@@ -106,7 +106,7 @@ namespace Assets.Code.Screens.Coins
                                     // Unsubscribed before the close tween, so the label keeps its
                                     // last value while the box shrinks.
                                     textUpdateSub.unsubscribe();
-                                    coinTransferBinding.transform.DOScale(Vector3.one * 0.0f, 0.25f).OnComplete(() => {
+                                    coinTransferBinding.transform.DOScale(Vector3.zero, 0.25f).OnComplete(() => {
                                         // The scale is put back to one after shrinking to zero, so
                                         // the next From() tween starts at full size.
                                         coinTransferBinding.transform.localScale = Vector3.one;

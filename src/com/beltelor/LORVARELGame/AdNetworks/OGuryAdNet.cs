@@ -38,7 +38,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     #region Factory
 
     public static readonly AdNetworkProvider.IFactory factory = new AdNetworkProvider.Factory<FactoryData>(
-      AdNetwork.OGury, new[] {RuntimePlatform.Android}, 
+      NETWORK, new[] {RuntimePlatform.Android}, 
       initData => {
         var cfg = initData.cfg;
         WPresage.Initialize();

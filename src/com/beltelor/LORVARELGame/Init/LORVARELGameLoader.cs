@@ -423,18 +423,16 @@ namespace com.beltelor.LORVARELGame.Init
 
       // A service failure becomes an empty completed future. That lets firstOf prefer whichever
       // source actually has a value.
-      var geocodeServiceF = geocodeServiceBackgroundF.flatMap(e => {
-        var r = e.rightValue;
-        return r.map(withUrl => withUrl.value.toGeocodeResult).toFuture();
-      });
+      var geocodeServiceF = geocodeServiceBackgroundF.flatMap(e =>
+        e.rightValue.map(withUrl => withUrl.value.toGeocodeResult).toFuture()
+      );
 
       // This is None when the device gives no country code. Its zip code is filled in later from
       // the service response.
       var androidF = geocoder.androidCountryCode.map(code => new GeocodeResult(
-        GeocodeResult.Source.Android, code, geocodeServiceBackgroundF.flatMap(e => {
-          var withUrl = e.rightValue;
-          return withUrl.flatMap(_ => _.value.zipCode).toFuture();
-        })
+        GeocodeResult.Source.Android, code, geocodeServiceBackgroundF.flatMap(e =>
+          e.rightValue.flatMap(_ => _.value.zipCode).toFuture()
+        )
       ));
 
       var cached = cache.cached;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AdvancedInspector;
-using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Components.Validation;
 using com.beltelor.LORVARELLib.Extensions;
@@ -121,7 +120,7 @@ namespace com.beltelor.LORVARELGame.Purchases {
 
     public string skuForCurrentPlatform => skuForPlatform(Application.platform);
     public PurchaseOrder toPurchaseOrder => new PurchaseOrder(
-      skuForPlatform(Application.platform), consumable, analyticsId
+      skuForCurrentPlatform, consumable, analyticsId
     );
   }
 
