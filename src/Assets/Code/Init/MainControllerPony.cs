@@ -54,7 +54,7 @@ namespace Assets.Code.Init {
 					offerwall, noAds, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, 
 					gameConfigCommon, greedyGameManager
 				),
-				(selectedWorld, adsPart) => ScreensInitPartPony.a(
+				(selectedWorld, adsPart) => ScreensInitPartPony.create(
 					gameData, unlockedAll, modelsInitPart.wModels, screens, rateUs, additionalButtonsPanel,
 					selectedWorld, isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens, analytics,
 					iab, batchOpt, lorvarelConfig, gameConfigCommon, gameConfig, dialogFactory,

@@ -49,14 +49,14 @@ namespace Assets.Code.Init {
       ponyScreen.play.onClick.subscribe(_ => sc.changeScreen(screens.worldSelect));
     }
 
-    public static ScreensInitPartPony a(
+    public static ScreensInitPartPony create(
       DataForGameTypePony gameData, IRxVal<bool> unlockedAll, ImmutableArray<WorldModel> wModels, ScreensBinding screens, 
       RateUs rateUs, RectTransform additionalButtonsPanel, IRxRef<WorldModel> selectedWorld, bool isLevelTestMode, AdsInitPart adsPart, 
       Ferr2DT_PathTerrain menuTerrain, ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens, LORVARELAnalytics analytics, 
       ITLPIAB iab, Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, GameConfigCommon gameConfigCommon, 
       PonyGameConfig gameConfig, DialogFactory dialogFactory, Future<Texture2D> mainLogoTextureReplacement
     ) {
-      // Each call makes a new copy of the prefab, so calling a() twice gives two screens.
+      // Each call makes a new copy of the prefab, so calling create() twice gives two screens.
       var ponyScreen = gameData.ponyScreenPrefab.clone();
 
       return new ScreensInitPartPony(

@@ -4,7 +4,7 @@ using com.beltelor.LORVARELLib.Functional;
 namespace com.beltelor.LORVARELGame.Init {
   /**
      Multiple URLs for optional redundancy. All listed URLs will be attempted until the first one
-     is attempted. Order doesn't matter since listed URLs are usually Amazon CDN behind which
+     succeeds. Order doesn't matter since listed URLs are usually Amazon CDN behind which
      our original URL is already cached.
    **/
   public struct ConfigUrls {
