@@ -111,7 +111,7 @@ namespace Assets.Code.Init {
       singleLevelPack = wModels.Length == 1;
 
       // additionalScreens becomes an empty array when null.
-      screens.init(additionalScreens ?? ImmutableArray<Screen>.Empty);
+      screens.init(additionalScreens = additionalScreens ?? ImmutableArray<Screen>.Empty);
 
       sc = new ScreenController(screens, selectedWorld, analytics, gameConfigCommon, gameConfig);
       // Keeps the global settings in sync with the current screen for other systems.
